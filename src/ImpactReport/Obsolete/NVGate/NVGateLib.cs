@@ -553,6 +553,50 @@ namespace NvDrive
 	}
 
 	/// <summary>
+	/// ウェーブ（クロスファンクション・ウォーターフォール）の結果コントロールブロック
+	/// </summary>
+	public class DwtfBlock
+	{
+		private string  id;                 //4byte. 固定文字列'DWTF'
+		private short   version;            //2byte.
+		private int     blockSize;          //4byte. このブロックのデータサイズ(byte)
+
+		public string   Id{ get{ return id; } }
+		public short    Version{ get{ return version; } }
+		public int      BlockSize{ get{ return blockSize; } }
+
+		public DwtfBlock(byte[] blockArray, int blockStart)
+		{
+			//データポインタを先頭にセット
+			int sp = blockStart;
+
+			id              = Encoding.GetEncoding("Shift_Jis").GetString(blockArray, sp, 4);	sp+=4;
+			version         = BitConverter.ToInt16(blockArray, sp);				sp+=2;
+			blockSize       = BitConverter.ToInt32(blockArray, sp);				sp+=4;
+		}
+	}
+
+	/// <summary>
+	/// 複素数のウォーターフォールの結果コントロールブロック（'CWTF'）
+	/// </summary>
+	public class CwtfBlock : DwtfBlock
+	{
+		public CwtfBlock(byte[] blockArray, int blockStart) : base(blockArray, blockStart)
+		{
+		}
+	}
+
+	/// <summary>
+	/// 実数のウォーターフォールの結果コントロールブロック（'RWTF'）
+	/// </summary>
+	public class RwtfBlock : DwtfBlock
+	{
+		public RwtfBlock(byte[] blockArray, int blockStart) : base(blockArray, blockStart)
+		{
+		}
+	}
+
+	/// <summary>
 	/// SCALの結果コントロールブロック
 	/// </summary>
 	public class ScalBlock

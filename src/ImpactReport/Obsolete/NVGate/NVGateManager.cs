@@ -727,7 +727,10 @@ namespace NvDrive
 		public int AddMaxMaker(string windowName, double threshold, double absThreshold, int peakNumber, int channel, int rerChannel)
 		{
 			string cmd = "AddMaxMarker " +  windowName + " " + threshold.ToString() + " " + absThreshold.ToString() + " " + peakNumber.ToString()+ "  ";
-			return 0;
+			if(!SendCmd(cmd))
+				return -1;
+			else
+				return 0;
 		}
 
 		/// <summary>
