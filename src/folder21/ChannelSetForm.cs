@@ -25,7 +25,7 @@ namespace ImpactUtl
 
             //フロントエンドの入力チャネルを物理量とともに並べる
             int maxInput = nvGate.GetFrontendNumberInput();
-            for (int i = 1; i <= maxInput && i < this.chChecks.Length; i++)
+            for (int i = 1; i <= maxInput; i++)
             {
                 string physical;
                 nvGate.GetChannelPhysical(i, out physical);

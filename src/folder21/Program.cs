@@ -98,7 +98,6 @@ namespace ImpactUtl
             iu.DeleteResults(false);
             ImpactUtl.StopSound();
             nvGate.DisConnect();
-            Console.WriteLine("平均化が終わりました");
             return 0;
         }
 

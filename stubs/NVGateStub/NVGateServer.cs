@@ -121,11 +121,9 @@ namespace NVGateStub
 						while ((line = reader.ReadLine()) != null)
 						{
 							byte[] data = Answer(line);
-							string header = data == null ? "1000000000" : "0" + data.Length.ToString("D9");
-							MemoryStream ms = new MemoryStream();
-							ms.Write(Encoding.ASCII.GetBytes(header), 0, 10);
-							if (data != null) ms.Write(data, 0, data.Length);
-							ns.Write(ms.ToArray(), 0, (int)ms.Length);
+							byte[] answer = Prefix(data ?? new byte[0], 10);	//ヘッダ10byte＋データ
+							Encoding.ASCII.GetBytes(data == null ? "1000000000" : "0" + data.Length.ToString("D9")).CopyTo(answer, 0);
+							ns.Write(answer, 0, answer.Length);
 						}
 					}
 				}
@@ -230,12 +228,7 @@ namespace NVGateStub
 			Block(w, "XREG", b => { b.Write(0f); b.Write((n - 1) * resolution); b.Write((short)0); b.Write(new byte[3]); });
 			Block(w, complex ? "CVEC" : "RVEC", b =>
 			{
-				for (int part = 0; part < (complex ? 2 : 1); part++)
-				{
-					float min = float.MaxValue, max = float.MinValue;
-					for (int i = part; i < data.Length; i += complex ? 2 : 1) { min = Math.Min(min, data[i]); max = Math.Max(max, data[i]); }
-					b.Write(min); b.Write(max);
-				}
+				b.Write(new byte[complex ? 16 : 8]);	//最小・最大（読まれないので0）
 				foreach (float v in data) b.Write(v);
 			});
 			return ms.ToArray();

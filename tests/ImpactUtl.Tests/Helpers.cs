@@ -14,19 +14,12 @@ namespace ImpactUtl.Tests
 		/// <summary>
 		/// シナリオで NVGate の代役を空いているポートに立て、NVGateManager をつなぐ
 		/// </summary>
-		public static NvDrive.NVGateManager Connect(string scenario, out int port)
+		public static NvDrive.NVGateManager Connect(string scenario)
 		{
-			NVGateServer server = new NVGateServer(scenario);
-			port = server.Start(0);
+			int port = new NVGateServer(scenario).Start(0);
 			NvDrive.NVGateManager nvGate = new NvDrive.NVGateManager();
 			Assert.True(nvGate.Connect("127.0.0.1", port));
 			return nvGate;
-		}
-
-		public static NvDrive.NVGateManager Connect(string scenario)
-		{
-			int port;
-			return Connect(scenario, out port);
 		}
 
 		/// <summary>

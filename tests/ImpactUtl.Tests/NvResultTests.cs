@@ -81,7 +81,6 @@ namespace ImpactUtl.Tests
 		{
 			NvResult r = new NvResult(Join(Head(8, 2, 2, 1), Dwtf, Xref, Cvec));
 			Assert.Equal(8, r.DWTF.BlockSize);
-			Assert.Equal("DWTF", r.DWTF.Id);
 			Assert.Equal("Time", r.XREF.VecName[0]);
 			Assert.Equal(new[] { 1f, 2f, 3f, 4f }, r.CVEC.Data);
 		}
@@ -92,7 +91,6 @@ namespace ImpactUtl.Tests
 			NvResult real = new NvResult(Join(Head(8, 2, 3, 0), Dwtf, Xref, Xreg, Block("RWTF", 1, 1f)));
 			Assert.Equal(0.5f, real.XREF.Data[0, 0]);
 			Assert.Equal(100f, real.XREG.Stop);
-			Assert.Equal("RWTF", real.RWTF.Id);
 			Assert.Equal(4, real.RWTF.BlockSize);
 
 			NvResult complex = new NvResult(Join(Head(8, 2, 3, 1), Dwtf, Xref, Xreg, Block("CWTF", 1, 1f, 2f)));

@@ -557,22 +557,14 @@ namespace NvDrive
 	/// </summary>
 	public class DwtfBlock
 	{
-		private string  id;                 //4byte. 固定文字列'DWTF'
-		private short   version;            //2byte.
 		private int     blockSize;          //4byte. このブロックのデータサイズ(byte)
 
-		public string   Id{ get{ return id; } }
-		public short    Version{ get{ return version; } }
 		public int      BlockSize{ get{ return blockSize; } }
 
 		public DwtfBlock(byte[] blockArray, int blockStart)
 		{
-			//データポインタを先頭にセット
-			int sp = blockStart;
-
-			id              = Encoding.GetEncoding("Shift_Jis").GetString(blockArray, sp, 4);	sp+=4;
-			version         = BitConverter.ToInt16(blockArray, sp);				sp+=2;
-			blockSize       = BitConverter.ToInt32(blockArray, sp);				sp+=4;
+			//ID(4byte)とバージョン(2byte)の後のブロックサイズを取得
+			blockSize       = BitConverter.ToInt32(blockArray, blockStart+6);
 		}
 	}
 
