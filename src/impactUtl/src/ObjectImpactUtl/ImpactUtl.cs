@@ -493,7 +493,7 @@ public int SearchMax(float[] sData, float threshold, float hysterisis, int maxNu
 	while (isSearch)																	//ピーク数回　または　検査済みになるまでループ　
 	{
 		float temporaryMaxVal = min;													//一時的に最大値を保存しておく変数
-		int temporaryMaxInd = 0;														//一時的に最大値のインデックスを保存しておく変数
+		int temporaryMaxInd = Math.Max(Array.IndexOf(isCheck, true), 0);				//一時的に最大値のインデックスを保存しておく変数(まだ検査対象の最初の点から始める)
 
 		for (int n = 0; n < data.Length; n++)											//データの数だけ
 		{
