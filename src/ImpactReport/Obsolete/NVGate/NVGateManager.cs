@@ -82,6 +82,13 @@ namespace NvDrive
 				int resSize = 0;
 		
 				resSize = ns.Read( resBytes, 0, 10);	//ヘッダ受信
+				//ヘッダが分かれて届いたときは残りも受信
+				int headSize = resSize;
+				while( headSize > 0 && resSize < 10 )
+				{
+					headSize = ns.Read( resBytes, resSize, 10 - resSize);
+					resSize += headSize;
+				}
 
 				//ヘッダから受信
 				if(resSize != 10)
